@@ -1,7 +1,5 @@
 using System;
 using System.Text;
-using ZXing;
-using ZXing.Common;
 using telleLix.SDK.Core.Data;
 using telleLix.SDK.Core.Dithering;
 using telleLix.SDK.Core.Enum;
@@ -101,10 +99,8 @@ namespace telleLix.SDK.Core.Entity
             if (BarcodeType == BarcodeType.Code128Ext || BarcodeType == BarcodeType.Code39Ext ||
                 BarcodeType == BarcodeType.EAN8Ext || BarcodeType == BarcodeType.EAN13Ext)
             {
-                // With no DataExt, the height defaults to the minimum of 16.
-                if (DataExt == null) DataExt = 16;
-
-                bool valid = uint.TryParse(Convert.ToString(DataExt), out uint barcodeHeight);
+                // With no DataExt, the height is Height, 16 unless it was set.
+                bool valid = uint.TryParse(Convert.ToString(DataExt ?? Height), out uint barcodeHeight);
                 if (!valid)
                 {
                     throw new SDKException(Result.InvalidBarcodeSize, "INVALID_BARCODE_SIZE: Barcode size must between 16~88");

@@ -126,7 +126,7 @@ namespace telleLix.SDK.Core.Entity
         internal override void SetPData(ESLType type, Pattern pattern)
         {
             TagType = type;
-            PData = ImageProcess.GetImageData(Top, Left, _data, TagType, FirstFlag, true);
+            PData = ImageProcess.GetImageData(Top, Left, (Bitmap)Data, TagType, FirstFlag, true);
         }
 
 

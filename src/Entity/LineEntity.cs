@@ -67,8 +67,8 @@ namespace telleLix.SDK.Core.Entity
         /// <param name="pattern"></param>
         internal override void SetPData(ESLType type, Pattern pattern)
         {
-            // Every value other than H is encoded as 63.
-            string lineType = LineType == LineType.H ? "62" : "63";
+            // Hline is encoded as 62 and every other value as 63.
+            string lineType = LineType == LineType.Hline ? "62" : "63";
             // InvertColor is compared with true, so it works whether it is a bool or a nullable
             // bool.
             string color = InvertColor == true ? "AA" : "00";

@@ -107,8 +107,8 @@ namespace telleLix.SDK.Core.Entity
                 bitmap.UnlockBits(bitmapData);
             }
 
-            // Every type other than Unit gets the result of ImageProcess.X2 instead.
-            return QrcodeType == QrcodeType.Unit ? bitmap : ImageProcess.X2(bitmap);
+            // Every type other than Qrcode gets the result of ImageProcess.X2 instead.
+            return QrcodeType == QrcodeType.Qrcode ? bitmap : ImageProcess.X2(bitmap);
         }
     }
 }
