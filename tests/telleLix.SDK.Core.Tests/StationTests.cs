@@ -114,14 +114,21 @@ namespace telleLix.SDK.Core.Tests
     [Collection("Server")]
     public class StationTests
     {
-        private readonly int _port;
-
         private readonly ServerFixture _fixture;
 
         public StationTests(ServerFixture fixture)
         {
             _fixture = fixture;
-            _port = fixture.Port;
+        }
+
+        /// <summary>
+        /// Station 01 of the shop, once its online event came.
+        /// </summary>
+        private Station Online(Events events, string shop)
+        {
+            var station = new Station(_fixture.Port, "01,1,2," + shop);
+            events.Next<StationEventArgs>(x => x.ShopCode == shop);
+            return station;
         }
 
         private static List<TagEntity> Tags() => new List<TagEntity>
@@ -140,7 +147,7 @@ namespace telleLix.SDK.Core.Tests
         public void StationComesAndGoes()
         {
             using var events = new Events();
-            var station = new Station(_port, "01,1,2,0001");
+            var station = new Station(_fixture.Port, "01,1,2,0001");
 
             var online = events.Next<StationEventArgs>(x => x.ShopCode == "0001");
             Assert.True(online.Online);
@@ -159,7 +166,7 @@ namespace telleLix.SDK.Core.Tests
         [Fact]
         public void RegistrationThatDoesNotMatchIsClosed()
         {
-            using var station = new Station(_port, "hello");
+            using var station = new Station(_fixture.Port, "hello");
 
             Assert.Null(station.Read());
         }
@@ -168,9 +175,9 @@ namespace telleLix.SDK.Core.Tests
         public void SecondRegistrationReplacesTheFirst()
         {
             using var events = new Events();
-            using var first = new Station(_port, "03,1,2,0002");
+            using var first = new Station(_fixture.Port, "03,1,2,0002");
             events.Next<StationEventArgs>(x => x.ShopCode == "0002" && x.Online);
-            using var second = new Station(_port, "03,1,5,0002,AABBCCDDEEFF");
+            using var second = new Station(_fixture.Port, "03,1,5,0002,AABBCCDDEEFF");
 
             Assert.Equal("AABBCCDDEEFF", events.Next<StationEventArgs>(x => x.ShopCode == "0002" && x.Online).Mac);
             Assert.Null(first.Read());
@@ -183,8 +190,7 @@ namespace telleLix.SDK.Core.Tests
         public void SendPutsTheFrameOnTheStationAndHoldsTheSlot()
         {
             using var events = new Events();
-            using var station = new Station(_port, "01,1,2,0003");
-            events.Next<StationEventArgs>(x => x.ShopCode == "0003");
+            using var station = Online(events, "0003");
 
             Assert.Equal(Result.OK, Server.Instance.Send("0003", "01", Tags()));
 
@@ -199,7 +205,7 @@ namespace telleLix.SDK.Core.Tests
         public void UnknownAndMonitorStationsAreRefusedSending()
         {
             using var events = new Events();
-            using var monitor = new Station(_port, "02,1,4");
+            using var monitor = new Station(_fixture.Port, "02,1,4");
             Assert.Equal(StationType.Monitor, events.Next<StationEventArgs>(x => x.StationID == "02" && x.ShopCode == "").StationType);
 
             Assert.Contains("02", Server.Instance.GetStationOnlineList());
@@ -213,8 +219,7 @@ namespace telleLix.SDK.Core.Tests
         public void StationAnswerReachesResultEventAndFreesTheSlot()
         {
             using var events = new Events();
-            using var station = new Station(_port, "01,1,2,0004");
-            events.Next<StationEventArgs>(x => x.ShopCode == "0004");
+            using var station = Online(events, "0004");
             Assert.Equal(Result.OK, Server.Instance.SendData("0004", "01", Server.Instance.GetData("0004", "01", Tags()).Item2));
             station.Read();
 
@@ -238,8 +243,7 @@ namespace telleLix.SDK.Core.Tests
         public void BroadcastSendsTheBFrameOrTheFeedbackFrame()
         {
             using var events = new Events();
-            using var station = new Station(_port, "01,1,2,0005");
-            events.Next<StationEventArgs>(x => x.ShopCode == "0005");
+            using var station = Online(events, "0005");
 
             Assert.Equal(Result.OK, Server.Instance.Broadcast("0005", "01", BroadcastOption.Clean, false));
             Assert.Equal("@00004B0900000000010" + "1HT*04EA55A5" + "A2" + "HT#0D0006694433C8061E006402A3A4HT!06000669000630", station.Read());
@@ -252,8 +256,7 @@ namespace telleLix.SDK.Core.Tests
         public void FeedbackIsAnsweredByAHeartbeat()
         {
             using var events = new Events();
-            using var station = new Station(_port, "01,1,2,0006");
-            events.Next<StationEventArgs>(x => x.ShopCode == "0006");
+            using var station = Online(events, "0006");
 
             Assert.Equal(Result.OK, Server.Instance.Feedback("0006", "01"));
             Assert.Equal("?00000E009E7609FC0100", station.Read());
