@@ -7,7 +7,7 @@ using Xunit;
 namespace telleLix.SDK.Core.Tests
 {
     /// <summary>
-    /// Server.GetData's frames, worked out by hand from the format (JOBS.md, 'The frames').
+    /// Server.GetData's frames, worked out by hand from the format that PB.PD and TagEntity.Prepare write.
     /// Coordinates default to Top 1, Left 1, written "010001".
     /// </summary>
     public class EncodingTests
