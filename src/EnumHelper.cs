@@ -265,7 +265,7 @@ namespace telleLix.SDK.Core
         public static System.Drawing.Size GetESLSize(string prefix)
         {
             // This table must be kept in step with GetESLType. Some codes listed here, such as 0C
-            // and 18, have no model there, and models from 1F onward have no size here, so they
+            // and 18, have no model there, and the TFT models 20 to 22 have no size here, so they
             // fall to the default.
             switch (prefix.Trim().ToUpper())
             {
@@ -281,10 +281,12 @@ namespace telleLix.SDK.Core
                 case "0C":
                 case "06":
                 case "18":
+                case "2A":
                     return new Size() { Width = 296, Height = 128 };
                 case "07":
                 case "0E":
                 case "08":
+                case "25":
                     return new Size() { Width = 400, Height = 300 };
                 case "09":
                 case "15":
@@ -292,9 +294,11 @@ namespace telleLix.SDK.Core
                 case "1B":
                 case "0A":
                     return new Size() { Width = 640, Height = 384 };
-                // 0B returns a zero size, so anything that allocates a bitmap from this result
-                // must handle an empty width and height.
+                // The segment labels return a zero size, so anything that allocates a bitmap from
+                // this result must handle an empty width and height.
                 case "0B":
+                case "27":
+                case "FF":
                     return new Size() { Width = 0, Height = 0 };
                 case "0D":
                     return new Size() { Width = 1304, Height = 984 };
@@ -303,6 +307,8 @@ namespace telleLix.SDK.Core
                 case "10":
                     return new Size() { Width = 648, Height = 480 };
                 case "11":
+                case "23":
+                case "24":
                     return new Size() { Width = 250, Height = 122 };
                 case "12":
                     return new Size() { Width = 200, Height = 200 };
@@ -310,6 +316,12 @@ namespace telleLix.SDK.Core
                     return new Size() { Width = 480, Height = 176 };
                 case "1A":
                     return new Size() { Width = 960, Height = 640 };
+                case "1F":
+                case "28":
+                case "29":
+                    return new Size() { Width = 800, Height = 480 };
+                case "26":
+                    return new Size() { Width = 522, Height = 152 };
                 // Any code not listed gets 152 by 152, the same size as codes 00 and 14.
                 default:
                     return new Size() { Width = 152, Height = 152 };

@@ -160,10 +160,10 @@ namespace telleLix.SDK.Core
             if (tagList.Count == 0) { return Result.EmptyData; }
             if (tagList.Count > 500) { return Result.InvalidCount; }
 
-            // Sorting puts equal IDs next to each other, which the duplicate check below relies
-            // on. This reorders the caller's list in place, and the loop below also rewrites each
-            // TagID trimmed and upper-cased.
-            tagList.Sort((x, y) => x.TagID.CompareTo(y.TagID));
+            // Sorting by the trimmed, upper-cased IDs puts equal IDs next to each other, which the
+            // duplicate check below relies on. This reorders the caller's list in place, and the
+            // loop below also rewrites each TagID trimmed and upper-cased.
+            tagList.Sort((x, y) => x.TagID.Trim().ToUpper().CompareTo(y.TagID.Trim().ToUpper()));
             string pre = string.Empty;
             string cur = string.Empty;
             for (int i = 0, len = tagList.Count; i < len; i++)
@@ -233,7 +233,7 @@ namespace telleLix.SDK.Core
             if (tagList.Count == 0) { return (Result.EmptyData, ""); }
             if (tagList.Count > 500) { return (Result.InvalidCount, ""); }
 
-            tagList.Sort((x, y) => x.TagID.CompareTo(y.TagID));
+            tagList.Sort((x, y) => x.TagID.Trim().ToUpper().CompareTo(y.TagID.Trim().ToUpper()));
             string pre = string.Empty;
             string cur = string.Empty;
             for (int i = 0, len = tagList.Count; i < len; i++)

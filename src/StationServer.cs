@@ -20,8 +20,8 @@ namespace telleLix.SDK.Core
     internal sealed class StationServer
     {
         /// <summary>
-        /// Guards Clients and AirResource. Registration, removal, slot release and Send all take
-        /// it.
+        /// Guards Clients and AirResource. Registration, forced adds, removal, slot release and Send
+        /// all take it.
         /// </summary>
         private static object _locker = new object();
 
@@ -55,9 +55,10 @@ namespace telleLix.SDK.Core
 
         /// <summary>
         /// Registration format: two hex digits for the ID, then a 0/1 flag, then a type digit from
-        /// 0 to 5. An optional 4–8 digit shop field and an optional 12-digit field may follow.
+        /// 0 to 5, at the start. An optional 4–8 digit shop field and an optional 12-digit field may
+        /// follow.
         /// </summary>
-        private static Regex REG_EXP = new Regex(@"[0-9A-F]{2},[01]{1},[012345]{1}(,[0-9]{4,8})?(,[0-9]{12})?");
+        private static Regex REG_EXP = new Regex(@"^[0-9A-F]{2},[01]{1},[012345]{1}(,[0-9]{4,8})?(,[0-9]{12})?");
 
         /// <summary>
         /// Used as the receive length, so each StationClient.Buffer must be at least this many
@@ -117,10 +118,11 @@ namespace telleLix.SDK.Core
 
         private void AcceptCallback(IAsyncResult result)
         {
+            Socket handler = null;
             try
             {
                 Socket listener = (Socket)result.AsyncState;
-                Socket handler = listener.EndAccept(result);
+                handler = listener.EndAccept(result);
 
                 var client = new StationClient(handler);
                 // Only this first receive is parsed here, as the registration message.
@@ -128,7 +130,8 @@ namespace telleLix.SDK.Core
             }
             catch (Exception ex)
             {
-                ConnectCallback(result: null);
+                // A socket that was accepted but cannot receive is closed here.
+                handler?.Close();
                 LogHelper.Error("[SDK]Accept Error", ex);
             }
             finally
@@ -153,7 +156,7 @@ namespace telleLix.SDK.Core
                     if (bytesRead > 0)
                     {
                         client.RecvData.Append(Encoding.ASCII.GetString(client.Buffer, 0, bytesRead));
-                        data = client.RecvData.ToString().TrimEnd('\0');
+                        data = client.RecvData.ToString().TrimEnd('\0').Trim();
                         LogHelper.Debug("[SDK]REG_DATA:" + data);
                     }
 
@@ -182,10 +185,13 @@ namespace telleLix.SDK.Core
                     {
                         type = telleLix.SDK.Core.Enum.StationType.Monitor;
                     }
-                    else if (stationType == '5')
+                    // A type 5 registration without a shop field is stored with an empty shop too. Its
+                    // MAC is the 12 characters after the shop field, however long that is.
+                    else if (stationType == '5' && data.Length > 10)
                     {
                         shop = data.Substring(7, 4);
-                        mac = data.Substring(12, 12);
+                        int macStart = data.IndexOf(',', 7) + 1;
+                        if (macStart > 0 && data.Length >= macStart + 12) mac = data.Substring(macStart, 12);
                     }
 
                     string key = shop + id;
@@ -262,12 +268,17 @@ namespace telleLix.SDK.Core
         /// </summary>
         private void AddStationHandler(StationClient client)
         {
-            string key = client.Shop + client.ID;
-            if(!Clients.ContainsKey(key))
+            lock (_locker)
             {
-                Clients.Add(key, client);
-                StationEvent?.Invoke(this, new StationEventArgs(client.Shop, client.ID, client.IP, client.Port, true, client.Type, client.MAC));
-                LogHelper.Warn($"[SDK]Force add station: {client.Shop}-{client.ID}({client.PID})");
+                string key = client.Shop + client.ID;
+                if(!Clients.ContainsKey(key))
+                {
+                    Clients.Add(key, client);
+                    // Raised on a separate task, as in ConnectCallback, so subscribers do not run
+                    // while _locker is held.
+                    Task.Factory.StartNew(() => StationEvent?.Invoke(this, new StationEventArgs(client.Shop, client.ID, client.IP, client.Port, true, client.Type, client.MAC)));
+                    LogHelper.Warn($"[SDK]Force add station: {client.Shop}-{client.ID}({client.PID})");
+                }
             }
         }
 

@@ -77,7 +77,7 @@ namespace telleLix.SDK.Core.Data
                     // columns stay white from Clear.
                     tmpWidth = (tmpWidth / 8 + 1) * 8;
                 }
-                Bitmap bitmap = new Bitmap(tmpWidth, tmpHeight, PixelFormat.Format24bppRgb);
+                using Bitmap bitmap = new Bitmap(tmpWidth, tmpHeight, PixelFormat.Format24bppRgb);
                 Graphics graphics = Graphics.FromImage(bitmap);
                 graphics.Clear(Color.White);
                 // Copies from the image origin; the top and left offsets only go into the command

@@ -126,8 +126,7 @@ namespace telleLix.SDK.Core.Data
                 case 226: return TagStatus.ERRE2;
                 case 227: return TagStatus.ERRE3;
                 case 228: return TagStatus.ERRE4;
-                // 229 maps to ERRE4, the same as 228.
-                case 229: return TagStatus.ERRE4;
+                case 229: return TagStatus.ERRE5;
                 case 230: return TagStatus.ERRE6;
                 default: return TagStatus.Unknow;
             }
@@ -176,10 +175,9 @@ namespace telleLix.SDK.Core.Data
                         case '?':
                         case '@':
                         case '#':
-                            // Segments need more than 22 characters here, but the tail check below
-                            // accepts exactly 22; both leave at least 18 characters, one record,
-                            // after the prefix.
-                            if (res.Length > 22)
+                            // Segments need at least 22 characters here, as in the tail check below;
+                            // that leaves at least 18 characters, one record, after the prefix.
+                            if (res.Length >= 22)
                             {
                                 lst.AddRange(GetResultEntities(res.ToString().Substring(4)));
                             }

@@ -85,7 +85,7 @@ namespace telleLix.SDK.Core.Entity
         /// <summary>
         /// Only a Bitmap held in Data is released. Other data types need no disposal here.
         /// </summary>
-        public void Dispose()
+        public virtual void Dispose()
         {
             if (this.Data is Bitmap)
             {

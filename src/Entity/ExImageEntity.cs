@@ -39,9 +39,10 @@ namespace telleLix.SDK.Core.Entity
         public override Object Data
         {
             // Each read builds a new bitmap from the stored one; the stored bitmap itself is never
-            // changed here.
+            // changed here. With no bitmap stored it gives null.
             get
             {
+                if (_data == null) return null;
                 Bitmap bm = _data;
                 ArgbColor[] argbs = ImageUtilities.GetPixelsFrom32BitArgbImage(bm);
                 Size bmSize = bm.Size;
@@ -126,7 +127,18 @@ namespace telleLix.SDK.Core.Entity
         internal override void SetPData(ESLType type, Pattern pattern)
         {
             TagType = type;
-            PData = ImageProcess.GetImageData(Top, Left, (Bitmap)Data, TagType, FirstFlag, true);
+            Bitmap bm = (Bitmap)Data;
+            PData = ImageProcess.GetImageData(Top, Left, bm, TagType, FirstFlag, true);
+            // A dithered copy is released here; the stored bitmap stays until Dispose.
+            if (bm != _data) bm.Dispose();
+        }
+
+        /// <summary>
+        /// Releases the stored bitmap, without building a dithered copy first.
+        /// </summary>
+        public override void Dispose()
+        {
+            _data?.Dispose();
         }
 
 

@@ -184,6 +184,10 @@ namespace telleLix.SDK.Core.Entity
                 {
                     D0 = BigPriceVisible;
                 }
+                else
+                {
+                    D0 = false;
+                }
                 // D1 and D0 never both come from this call: big mode turns off D1.
                 D1 = D0 == false && BigPriceVisible;
             }

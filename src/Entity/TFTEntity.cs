@@ -98,7 +98,12 @@ namespace telleLix.SDK.Core.Entity
         internal override void SetPData(telleLix.SDK.Core.Enum.ESLType type, telleLix.SDK.Core.Enum.Pattern pattern)
         {
             // The records are sent in the fixed order E001 SSID, E002 password, E003 confirm URL,
-            // E004 video URL. Each length byte is (hex length + 10) / 2.
+            // E004 video URL. Each length byte is (hex length + 10) / 2 and must fit in two hex
+            // digits, so a record holds at most 125 characters with its name and ';'.
+            foreach (string record in new[] { WiFi_ID, WiFi_Key, Confirm_Url, Video_Url })
+            {
+                if ((record.Length + 10) / 2 > 0xFF) throw new SDKException(telleLix.SDK.Core.Enum.Result.InvalidLength, "INVALID_LENGTH: A TFT record must be at most 125 characters");
+            }
             PData = string.Format("{0:X2}000000E001{1}", (WiFi_ID.Length + 10) / 2, WiFi_ID) +
                    string.Format("{0:X2}000000E002{1}", (WiFi_Key.Length + 10) / 2, WiFi_Key) +
                    string.Format("{0:X2}000000E003{1}", (Confirm_Url.Length + 10) / 2, Confirm_Url) +

@@ -131,13 +131,15 @@ namespace telleLix.SDK.Core.Entity
         /// <param name="pattern"></param>
         internal override void SetPData(ESLType type, Pattern pattern)
         {
-            string dataStr = Code.ToUnicode1(this.Data.ToString());
-            // This works on the hex text, so the euro sign (20AC) is sent as the code for ¤
-            // (00A4). Any other place where "20AC" happens to line up, even across two characters,
-            // is changed too.
-            dataStr = dataStr.Replace("20AC", "00A4");
+            // The euro sign (20AC) is sent as the code for ¤ (00A4); this works on the characters,
+            // so a 20 and an AC of two neighbouring codes stay as they are.
+            string dataStr = Code.ToUnicode1(this.Data.ToString().Replace('\u20AC', '\u00A4'));
             // The byte count is (hex length + 10) / 2; for example, "AB" gives 8 hex digits and so
-            // 09. It must fit in two hex digits, so the limit is 245 characters.
+            // 09. It must fit in two hex digits, so the limit is 125 characters.
+            if ((dataStr.Length + 10) / 2 > 0xFF)
+            {
+                throw new SDKException(Result.InvalidLength, "INVALID_LENGTH: Text must be at most 125 characters");
+            }
             PData = string.Format("{0:X2}{1}{2:X4}{3}", (dataStr.Length + 10) / 2, Cordinate, TextSizeValue, dataStr);
         }
     }

@@ -11,9 +11,9 @@ namespace telleLix.SDK.Core.Enum
         ERRE3 = 6,
         ERRE4 = 7,
         /// <summary>
-        /// ERRE5 has the same value 7 as ERRE4, so a raw 7 cannot tell them apart.
+        /// ERRE5 takes 9, so ERRE6 keeps its value 8.
         /// </summary>
-        ERRE5 = 7,
+        ERRE5 = 9,
         ERRE6 = 8
 
     }

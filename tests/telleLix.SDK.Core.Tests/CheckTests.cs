@@ -21,6 +21,7 @@ namespace telleLix.SDK.Core.Tests
             new object[] { "0001", "01", Enumerable.Range(1, 501).Select(x => new TagEntity { TagID = x.ToString("X6") }).ToList(), Result.InvalidCount },
             new object[] { "0001", "01", Tags("00000G"), Result.InvalidTagID },
             new object[] { "0001", "01", Tags("000002", "000001", "000002"), Result.DuplicateTagID },
+            new object[] { "0001", "01", Tags(" 000002", "000001", "000002"), Result.DuplicateTagID },
             new object[] { "0001", "01", new List<TagEntity> { new TagEntity { TagID = "000001", Token = 65536 } }, Result.InvalidServiceCode },
             new object[] { "0001", "01", new List<TagEntity> { new TagEntity { TagID = "000001", Times = 36001 } }, Result.InvalidFlashCount },
             new object[] { "0001", "01", Tags("010000", "000000"), Result.InvalidOffset },
@@ -42,6 +43,8 @@ namespace telleLix.SDK.Core.Tests
             Assert.Equal(Result.OK, result);
             Assert.StartsWith("@", frame);
             Assert.Equal("000000FFFF", frame.Substring(7, 10));
+            // IDs are sorted as they are sent, trimmed.
+            Assert.Equal("0000010001", Server.Instance.GetData("", "01", Tags(" 000002", "000001")).Item2.Substring(7, 10));
         }
 
         [Fact]
@@ -49,7 +52,7 @@ namespace telleLix.SDK.Core.Tests
         {
             // Each big tag carries over 200000 characters, so the third one that would start past
             // 280000 is left out; the limit is checked before each add.
-            var big = Enumerable.Range(1, 3).Select(x => new TagEntity { TagID = x.ToString("X6"), DataList = { new TFTEntity("a", "b", new string('v', 50000), "c") } }).ToList();
+            var big = Enumerable.Range(1, 3).Select(x => new TagEntity { TagID = x.ToString("X6"), DataList = Enumerable.Repeat(0, 400).Select(_ => (DataEntity)new TextEntity("16") { Data = new string('v', 125) }).ToList() }).ToList();
             var small = new TagEntity { TagID = "000009" };
             var tags = new List<TagEntity> { big[0], big[1], small, big[2] };
             tags.ForEach(x => x.Prepare());

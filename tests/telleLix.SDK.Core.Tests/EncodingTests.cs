@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Drawing;
 using telleLix.SDK.Core.Entity;
@@ -31,6 +32,12 @@ namespace telleLix.SDK.Core.Tests
             // flags 1110.
             Assert.Equal(Result.OK, result);
             Assert.Equal("@00003E" + "000001" + "0000" + "1110" + "002C" + "000001" + "33" + "09010002000300410042" + "0704000500ED0000", frame);
+
+            // The euro sign is sent as 00A4; 4E20 AC00 only looks like 20AC across two characters.
+            Assert.Contains("0B010001000300A44E20AC00", Frame("000001", new TextEntity("16") { Data = "\u20AC\u4E20\uAC00" }));
+            // 125 characters are 255 bytes after the length byte; one more does not fit in it.
+            Assert.Contains("FF010001", Frame("000001", new TextEntity("16") { Data = new string('a', 125) }));
+            Assert.Equal(Result.InvalidLength, Assert.Throws<SDKException>(() => Frame("000001", new TextEntity("16") { Data = new string('a', 126) })).ResultCode);
         }
 
         [Fact]
@@ -85,6 +92,9 @@ namespace telleLix.SDK.Core.Tests
                 + "11000000E002" + "005000570044003D0062003B" // PWD=b;
                 + "11000000E003" + "0043004F004D003D0064003B" // COM=d;
                 + "13000000E004" + "0048005400540050003D0063003B", frame); // HTTP=c;
+            // "HTTP=" and ';' leave 119 characters of URL.
+            Assert.Contains("FF000000E004", Frame("20000001", new TFTEntity("a", "b", new string('v', 119), "c")));
+            Assert.Equal(Result.InvalidLength, Assert.Throws<SDKException>(() => Frame("20000001", new TFTEntity("a", "b", new string('v', 120), "c"))).ResultCode);
         }
 
         [Fact]
@@ -151,6 +161,11 @@ namespace telleLix.SDK.Core.Tests
             Assert.NotEqual(plain, floyd);
             Assert.NotEqual(floyd, atkinson);
             Assert.NotEqual(plain, random);
+
+            // Dispose releases the bitmap that was set.
+            var bitmap = Gradient();
+            new ExImageEntity { ExImageType = ExImageType.FloydSteinbergDithering, Data = bitmap }.Dispose();
+            Assert.Throws<ArgumentException>(() => bitmap.Width);
         }
 
         [Fact]

@@ -177,7 +177,7 @@ namespace telleLix.SDK.Core.Tests
             using var events = new Events();
             using var first = new Station(_fixture.Port, "03,1,2,0002");
             events.Next<StationEventArgs>(x => x.ShopCode == "0002" && x.Online);
-            using var second = new Station(_fixture.Port, "03,1,5,0002,AABBCCDDEEFF");
+            using var second = new Station(_fixture.Port, "03,1,5,000299,AABBCCDDEEFF");
 
             Assert.Equal("AABBCCDDEEFF", events.Next<StationEventArgs>(x => x.ShopCode == "0002" && x.Online).Mac);
             Assert.Null(first.Read());
@@ -235,8 +235,13 @@ namespace telleLix.SDK.Core.Tests
             var r = args.ResultList;
             Assert.Equal(("000002", 0x1234, TagStatus.Success, -54, 3.0M, Power.Full, -10), (r[0].TagID, r[0].Token, r[0].TagStatus, r[0].Signal, r[0].PowerValue, r[0].PowerLevel, r[0].Temperature));
             Assert.Equal(("000001", 7, TagStatus.Faild, 0, 2.6M, Power.High, 23), (r[1].TagID, r[1].Token, r[1].TagStatus, r[1].Signal, r[1].PowerValue, r[1].PowerLevel, r[1].Temperature));
-            Assert.Equal((TagStatus.ERRE4, 3.5M), (r[2].TagStatus, r[2].PowerValue));
+            Assert.Equal((TagStatus.ERRE5, 3.5M), (r[2].TagStatus, r[2].PowerValue));
+            Assert.NotEqual(TagStatus.ERRE4, r[2].TagStatus);
             Assert.False(Server.Instance.IsBusy("0004"));
+
+            // Two segments of one record each, 22 characters with their prefix: both count.
+            station.Write(Encoding.ASCII.GetBytes("@0012000A000003C8541E17@0012000B000004C8541E17"));
+            Assert.Equal(new[] { "000003", "000004" }, events.Next<ResultEventArgs>(x => x.ShopCode == "0004").ResultList.Select(x => x.TagID));
         }
 
         [Fact]
