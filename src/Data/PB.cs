@@ -43,36 +43,36 @@ namespace telleLix.SDK.Core.Data
         /// Feedback returns the fixed F frame; any other option is written as two hex digits into
         /// the B template, for example Clean gives A2.
         /// </summary>
-        internal static string B(BroadcastOption o, bool h)
+        internal static string B(BroadcastOption option, bool isHighPower)
         {
-            if (o == BroadcastOption.Feedback)
+            if (option == BroadcastOption.Feedback)
             {
                 return D_F;
             }
-            return string.Format(D_B, "09", h ? "1" : "0", Convert.ToInt32(o));
+            return string.Format(D_B, "09", isHighPower ? "1" : "0", Convert.ToInt32(option));
         }
         #endregion
 
         /// <summary>
         /// Data packet frame
         /// </summary>
-        internal static string PD(string a, int c, string f, int o, bool b, bool h, List<TagEntity> lst)
+        internal static string PD(string stationID, int c, string firstID, int offset, bool ignoreBind, bool higherPower, List<TagEntity> lst)
         {
             StringBuilder s = new StringBuilder();
-            s.AppendFormat("{0}{1:X4}{2}", f, o, M(b, c, h));
+            s.AppendFormat("{0}{1:X4}{2}", firstID, offset, Flags(ignoreBind, c, higherPower));
             lst.ForEach(x => s.Append(x.Data));
             // Drops trailing separators left by the tag data before the length is measured.
             string g = s.ToString().TrimEnd('|');
             // Frame is '@', then the payload length in 6 hex digits, then the payload.
             return string.Format("@{0:X6}{1}", g.Length, g);
         }
-        private static string M(bool b, int c, bool h, bool t = false)
+        private static string Flags(bool ignoreBind, int c, bool higherPower, bool t = false)
         {
             // Gives four flag digits; the second is always 1, and c is ignored.
-            return string.Format("{0}{1}{2}{3}", b ? 1 : 0, 1, h ? 1 : 0, t ? 1 : 0);
+            return string.Format("{0}{1}{2}{3}", ignoreBind ? 1 : 0, 1, higherPower ? 1 : 0, t ? 1 : 0);
         }
         /// <summary>
-        /// Heartbeat frame
+        /// Turns the bytes read from a station into the frame text that ResultProcess.REA reads.
         /// </summary>
         internal static string H(byte[] buffer)
         {
@@ -104,19 +104,19 @@ namespace telleLix.SDK.Core.Data
         /// <summary>
         /// Reads hex pairs into bytes; an odd-length string throws at the last index.
         /// </summary>
-        internal static byte[] HB(string h)
+        internal static byte[] HexToBytes(string hex)
         {
-            byte[] data = new byte[h.Length / 2];
-            for (int c = 0; c < h.Length; c += 2)
-                data[c / 2] = Convert.ToByte(h.Substring(c, 2), 16);
+            byte[] data = new byte[hex.Length / 2];
+            for (int c = 0; c < hex.Length; c += 2)
+                data[c / 2] = Convert.ToByte(hex.Substring(c, 2), 16);
             return data;
         }
     }
     internal static class ResultProcess
     {
         private static object _locker = new object();
-        private readonly static Func<string, int> TK = (string data) => int.Parse(data, System.Globalization.NumberStyles.HexNumber);
-        private readonly static Func<byte, TagStatus> S = (byte value) => {
+        private readonly static Func<string, int> ParseToken = (string data) => int.Parse(data, System.Globalization.NumberStyles.HexNumber);
+        private readonly static Func<byte, TagStatus> ToTagStatus = (byte value) => {
             switch (value)
             {
                 // These are the ASCII codes of 'N' and 'T'.
@@ -131,11 +131,11 @@ namespace telleLix.SDK.Core.Data
                 default: return TagStatus.Unknow;
             }
         };
-        private readonly static Func<string, int> TM = (string t) => int.Parse(t, System.Globalization.NumberStyles.HexNumber);
+        private readonly static Func<string, int> ParseTemperature = (string t) => int.Parse(t, System.Globalization.NumberStyles.HexNumber);
         /// <summary>
         /// Converts an unsigned byte to a signed one, for example 0xF6 (246) becomes -10.
         /// </summary>
-        private readonly static Func<int, int> T = (int t) => ((t > 127) ? t - 256 : t);
+        private readonly static Func<int, int> ToSigned = (int t) => ((t > 127) ? t - 256 : t);
         #region REA
         /// <summary>
         /// Splits the reply at the markers &amp;, ?, @ and #, and parses each segment that is long
@@ -218,12 +218,12 @@ namespace telleLix.SDK.Core.Data
                     string datum = data.Substring(i * 18, 18);
                     var entity = new ResultEntity()
                     {
-                        Token = TK(datum.Substring(0, 4)),//响应时的顺序号
+                        Token = ParseToken(datum.Substring(0, 4)),//响应时的顺序号
                         TagID = datum.Substring(4, 6), //电子价签ID
-                        PowerValue = P(datum.Substring(14, 2)),//电量值
-                        Temperature = T(TM(datum.Substring(16))), //温度值
-                        TagStatus = S(Convert.ToByte(datum.Substring(12, 2), 16)),//应答的价签工作状态
-                        Signal = R(datum.Substring(12, 2), datum.Substring(10, 2))
+                        PowerValue = ToPower(datum.Substring(14, 2)),//电量值
+                        Temperature = ToSigned(ParseTemperature(datum.Substring(16))), //温度值
+                        TagStatus = ToTagStatus(Convert.ToByte(datum.Substring(12, 2), 16)),//应答的价签工作状态
+                        Signal = ToSignal(datum.Substring(12, 2), datum.Substring(10, 2))
                     };
                     resultEntities.Add(entity);
                 }
@@ -235,13 +235,13 @@ namespace telleLix.SDK.Core.Data
                 return new List<ResultEntity>();
             }
         }
-        private static int R(string tagStatus, string signal)
+        private static int ToSignal(string tagStatus, string signal)
         {
             // A failed status ('N') reports signal 0; otherwise the signal byte s gives s-254, for
             // example 0xC8 gives -54.
             return tagStatus == "4E" ? 0 : -(255 - Convert.ToByte(signal, 16) - 1);
         }
-        private static decimal P(string value)
+        private static decimal ToPower(string value)
         {
             // Tenths of a volt; readings outside 1.5 to 3.4 are reported as 3.5, for example 0x1E
             // gives 3.0.
