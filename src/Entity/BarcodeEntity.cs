@@ -122,7 +122,7 @@ namespace telleLix.SDK.Core.Entity
             // The length byte counts bytes after itself: the hex data plus 10 characters of
             // coordinate and type word, halved. For example, 30 hex characters give (30 + 10) / 2
             // = 20, written as "14".
-            this.PData = $"{(hexTagData.Length + 10) / 2:X2}{Cordinate}{this.BarcodeTypeValue:X4}{hexTagData}";
+            this.PData = $"{(hexTagData.Length + 10) / 2:X2}{Coordinate}{this.BarcodeTypeValue:X4}{hexTagData}";
         }
 
         /// <summary>

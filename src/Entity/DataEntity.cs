@@ -41,7 +41,7 @@ namespace telleLix.SDK.Core.Entity
         /// Six hex characters: Top in three digits with its first digit moved to the end, then Left
         /// in three digits. For example, Top 0x123 and Left 5 give "231005".
         /// </summary>
-        internal string Cordinate
+        internal string Coordinate
         {
             get
             {

@@ -78,7 +78,7 @@ namespace telleLix.SDK.Core.Entity
                 len = 0;
             // Length is written as four hex digits, e.g. 300 becomes 012C; values above 65535 need
             // more digits and make the command longer.
-            PData = string.Format("07{0}{1}{2}{3:X4}", Cordinate, color, lineType, len);
+            PData = string.Format("07{0}{1}{2}{3:X4}", Coordinate, color, lineType, len);
         }
 
         #endregion Internal Methods

@@ -92,7 +92,7 @@ namespace telleLix.SDK.Core.Entity
                 string unidata = Code.ToUnicode1(dataStr);
 
                 //整条指令长度 价格属性 标签颜色+价格样式+价格数据
-                PData = string.Format("{0:X2}{1}{2:X4}{3}", (unidata.Length + 10) / 2, Cordinate, ColorValue + (int)PriceSize, unidata);
+                PData = string.Format("{0:X2}{1}{2:X4}{3}", (unidata.Length + 10) / 2, Coordinate, ColorValue + (int)PriceSize, unidata);
             }
         }
     }

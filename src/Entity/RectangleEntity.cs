@@ -73,7 +73,7 @@ namespace telleLix.SDK.Core.Entity
             string str = string.Format("{0:X4}{1:X4}{2:X2}{3:X2}", Height, Width, Height & 0xFF, Width & 0xFF);
             // Adding 100 to ColorValue sets the style word used for rectangles; RectangleType and
             // Data are not part of this command.
-            PData = string.Format("0B{0}{1:X4}{2}", Cordinate, ColorValue + 100, str);
+            PData = string.Format("0B{0}{1:X4}{2}", Coordinate, ColorValue + 100, str);
         }
 
         #endregion Internal Methods

@@ -144,7 +144,7 @@ namespace telleLix.SDK.Core.Entity
         /// <summary>
         /// 模式字节
         /// </summary>
-        private int ParttenCode
+        private int PatternCode
         {
             get
             {
@@ -302,11 +302,11 @@ namespace telleLix.SDK.Core.Entity
             // four hex digits are used, e.g. 5400 becomes 1518.
             if (infoLen > 5400) //>test 1920 ~  RF 5400~ 传输慢
             {
-                PData = string.Format("M{0:X6}{1}{2:X2}{3}|", infoLen, this.TagID, this.ParttenCode, infor);
+                PData = string.Format("M{0:X6}{1}{2:X2}{3}|", infoLen, this.TagID, this.PatternCode, infor);
             }
             else
             {
-                PData = string.Format("{0:X4}{1}{2:X2}{3}|", infoLen, this.TagID, this.ParttenCode, infor);
+                PData = string.Format("{0:X4}{1}{2:X2}{3}|", infoLen, this.TagID, this.PatternCode, infor);
             }
         }
 
@@ -334,8 +334,8 @@ namespace telleLix.SDK.Core.Entity
             {
                 // The same 0RGB nibble is written twice, e.g. red only gives 01000100, which is
                 // 44.
-                string RGB_B = $"0{(R ? "1" : "0")}{(G ? "1" : "0")}{(B ? "1" : "0")}0{(R ? "1" : "0")}{(G ? "1" : "0")}{(B ? "1" : "0")}";
-                return System.Convert.ToInt32(RGB_B, 2).ToString("X2");
+                string bits = $"0{(R ? "1" : "0")}{(G ? "1" : "0")}{(B ? "1" : "0")}0{(R ? "1" : "0")}{(G ? "1" : "0")}{(B ? "1" : "0")}";
+                return System.Convert.ToInt32(bits, 2).ToString("X2");
             }
         }
 
@@ -344,8 +344,8 @@ namespace telleLix.SDK.Core.Entity
             get
             {
                 // A single 0RGB nibble, e.g. R and B gives 0101, which is 05.
-                string RGB11 = $"0{(R ? "1" : "0")}{(G ? "1" : "0")}{(B ? "1" : "0")}";
-                return System.Convert.ToInt32(RGB11, 2).ToString("X2");
+                string bits = $"0{(R ? "1" : "0")}{(G ? "1" : "0")}{(B ? "1" : "0")}";
+                return System.Convert.ToInt32(bits, 2).ToString("X2");
             }
         }
     }

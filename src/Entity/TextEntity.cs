@@ -140,7 +140,7 @@ namespace telleLix.SDK.Core.Entity
             {
                 throw new SDKException(Result.InvalidLength, "INVALID_LENGTH: Text must be at most 125 characters");
             }
-            PData = string.Format("{0:X2}{1}{2:X4}{3}", (dataStr.Length + 10) / 2, Cordinate, TextSizeValue, dataStr);
+            PData = string.Format("{0:X2}{1}{2:X4}{3}", (dataStr.Length + 10) / 2, Coordinate, TextSizeValue, dataStr);
         }
     }
 }
