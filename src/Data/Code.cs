@@ -20,7 +20,7 @@ namespace telleLix.SDK.Core.Data
         /// <summary>
         /// 无效编码UNICODE
         /// </summary>
-        private const string REPLACE_UNCOIDE = "002A";
+        private const string REPLACE_UNICODE = "002A";
 
         /// <summary>
         /// ASCII编码
@@ -160,12 +160,10 @@ namespace telleLix.SDK.Core.Data
             {
                 // RangeUnicode1 spans 0000–FFFF, so every four-digit code passes and 002A never
                 // appears here.
-                stringBlock.Append(!Verify.IsUnicode1(temp) ? REPLACE_UNCOIDE : temp);
+                stringBlock.Append(!Verify.IsUnicode1(temp) ? REPLACE_UNICODE : temp);
             }
 
-            string result = stringBlock.ToString();
-
-            return result;
+            return stringBlock.ToString();
         }
 
         /// <summary>
@@ -183,12 +181,10 @@ namespace telleLix.SDK.Core.Data
             {
                 // Only codes inside RangeUnicode2's blocks pass. Anything else, CJK included,
                 // becomes 002A.
-                stringBlock.Append(!Verify.IsUnicode2(temp) ? REPLACE_UNCOIDE : temp);
+                stringBlock.Append(!Verify.IsUnicode2(temp) ? REPLACE_UNICODE : temp);
             }
 
-            string result = stringBlock.ToString();
-
-            return result;
+            return stringBlock.ToString();
         }
 
         /// <summary>

@@ -19,7 +19,7 @@ namespace telleLix.SDK.Core.Data
         /// Picks the gray level that best splits the histogram into dark and light classes by
         /// maximising sum·highSum·(S−L)², where S and L are the class means.
         /// </summary>
-        private static int ousu(Bitmap img)
+        private static int OtsuThreshold(Bitmap img)
         {
             int average = 1;
             int[] pixelNum = new int[256];
@@ -88,7 +88,6 @@ namespace telleLix.SDK.Core.Data
             int width = 1;
             int i = 0;
             int j = 0;
-            int len0 = 0;
             int len1 = 0;
             string str_tmp = "";
             byte[] image = new byte[img.Width * img.Height];
@@ -143,7 +142,7 @@ namespace telleLix.SDK.Core.Data
              *           */
             else
             {
-                len1 = len0 = 0;
+                len1 = 0;
                 if (PixelFormat.Format1bppIndexed == img.PixelFormat)
                 {
                     unsafe
@@ -241,9 +240,9 @@ namespace telleLix.SDK.Core.Data
         /// <returns></returns>
         public static string Compress(string str)
         {
-            // Encoding.Default is UTF-8 on .NET Core. The Base64 round trip returns the same
-            // bytes, so gzip sees the UTF-8 text, and the result is Base64 of the gzip bytes.
-            return Convert.ToBase64String(Compress(Convert.FromBase64String(Convert.ToBase64String(Encoding.Default.GetBytes(str)))));
+            // Encoding.Default is UTF-8 on .NET Core, so gzip sees the UTF-8 text, and the result
+            // is Base64 of the gzip bytes.
+            return Convert.ToBase64String(Compress(Encoding.Default.GetBytes(str)));
         }
 
         /// <summary>
