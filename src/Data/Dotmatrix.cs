@@ -6,19 +6,19 @@ namespace telleLix.SDK.Core.Data
 {
     class Dotmatrix
     {
-        #region Binarzation
+        #region Binarization
         /// <summary>
         /// Thresholds the bitmap with an Otsu threshold and returns one bit per pixel as uppercase
         /// hex, eight pixels per byte with the first pixel in the high bit; dark pixels become 1.
         /// The bitmap itself is rewritten to pure black and white.
         /// </summary>
-        public static unsafe string PointerFun(Bitmap curBitmap)
+        public static unsafe string Binarize(Bitmap curBitmap)
         {
             int a = 0;
             string s = string.Empty;
             if (curBitmap is object)
             {
-                a = OuBitMap(curBitmap);
+                a = OtsuThreshold(curBitmap);
             }
             uint nCount = 0;
             if (curBitmap == null)
@@ -80,7 +80,7 @@ namespace telleLix.SDK.Core.Data
         /// one-pixel border. It returns 60 when there are no interior pixels, as with images
         /// narrower or shorter than 3.
         /// </summary>
-        private static int OuBitMap(Bitmap img)
+        private static int OtsuThreshold(Bitmap img)
         {
             int retVal = 1;
 
@@ -89,17 +89,15 @@ namespace telleLix.SDK.Core.Data
             {
                 nHistogram[i] = 0;
             }
-            int iTotalPixel;
+            int nThreshold;
 
             double Otsu_A;
             int nMinValue = 255, nMaxValue = 0;
-            // The loop variable y runs over width and x over height, and GetPixel is called as (y,
-            // x), so the indexing is consistent despite the names.
-            for (int y = 1; y < img.Width - 1; ++y)
+            for (int x = 1; x < img.Width - 1; ++x)
             {
-                for (int x = 1; x < img.Height - 1; ++x)
+                for (int y = 1; y < img.Height - 1; ++y)
                 {
-                    Color color = img.GetPixel(y, x);
+                    Color color = img.GetPixel(x, y);
                     // Integer luma in percent weights; at most 255, so it always indexes the
                     // histogram.
                     int val = ((((color.G * 59) + (color.R * 30) + (color.B * 11)) / 100));
@@ -118,7 +116,7 @@ namespace telleLix.SDK.Core.Data
             double Otsu_B = Otsu_A;
 
             int Otsu_M = 0;
-            iTotalPixel = 0;
+            nThreshold = 0;
 
             for (int i = 0; i <= 255; i++)
             {
@@ -134,9 +132,9 @@ namespace telleLix.SDK.Core.Data
             int nScale = 0;
             // For each cut t, classes are values up to t versus above t; the score is
             // n1*n2*(mean1-mean2)^2, and the first maximum wins.
-            for (iTotalPixel = 0; iTotalPixel < 255; ++iTotalPixel)
+            for (nThreshold = 0; nThreshold < 255; ++nThreshold)
             {
-                nScale += nHistogram[iTotalPixel];
+                nScale += nHistogram[nThreshold];
                 if (nScale == 0)
                 {
                     continue;
@@ -148,14 +146,14 @@ namespace telleLix.SDK.Core.Data
                     // be empty.
                     break;
                 }
-                Otsu_B += (double)iTotalPixel * nHistogram[iTotalPixel];
+                Otsu_B += (double)nThreshold * nHistogram[nThreshold];
                 double Otsu_Mean1 = Otsu_B / nScale;
                 double Otsu_Mean2 = (Otsu_A - Otsu_B) / Otsu_N1;
                 double Otsu_Value = (double)nScale * Otsu_N1 * (Otsu_Mean1 - Otsu_Mean2) * (Otsu_Mean1 - Otsu_Mean2);
                 if (Otsu_Value > fMax)
                 {
                     fMax = Otsu_Value;
-                    retVal = iTotalPixel;
+                    retVal = nThreshold;
                 }
 
             }
