@@ -35,7 +35,7 @@ namespace telleLix.SDK.Core.Data
             // are filled.
             byte[] array = new byte[data.Height * data.Width * 2];
 
-            byte* p = (byte*)(void*)data.Scan0;
+            byte* p = (byte*)data.Scan0;
             for (int h = 0; h < height; ++h)
             {
                 for (int w = 0; w < width; ++w)

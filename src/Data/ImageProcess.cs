@@ -65,12 +65,12 @@ namespace telleLix.SDK.Core.Data
                 var esl = GetSize(option.type);
                 var color = GetColor(option.type);
                 var tmpTop = (int)top;
-                var tmpLine = (int)left;
+                var tmpLeft = (int)left;
                 //调整图片像素 开始
                 var height = (esl.H > img.Height + tmpTop) ? img.Height + tmpTop : esl.H;
-                var width = (esl.W > img.Width + tmpLine) ? img.Width + tmpLine : esl.W;
+                var width = (esl.W > img.Width + tmpLeft) ? img.Width + tmpLeft : esl.W;
                 var tmpHeight = height - tmpTop;
-                var tmpWidth = width - tmpLine;
+                var tmpWidth = width - tmpLeft;
                 if (tmpWidth % 8 > 0)
                 {
                     // Rounds the width up to whole bytes, for example 202 to 208; the extra
@@ -91,11 +91,10 @@ namespace telleLix.SDK.Core.Data
                 int offset = stride - bitmap.Width * 3;
                 // Stays true unless a red pixel is found; a red panel with no red content then
                 // sends only the black plane.
-                var hasWhite = true;
-                IntPtr Scan0 = data.Scan0;
+                var noRed = true;
                 byte[] bmRed = new byte[tmpHeight * tmpWidth];
                 byte[] bmBlack = new byte[tmpHeight * tmpWidth];
-                byte* p = (byte*)(void*)Scan0;
+                byte* p = (byte*)data.Scan0;
 
                 byte W = 1;
                 byte B = 0;
@@ -112,7 +111,7 @@ namespace telleLix.SDK.Core.Data
                                 // shows as black.
                                 bmRed[h * tmpWidth + w] = W;
                                 bmBlack[h * tmpWidth + w] = B;
-                                hasWhite = false;
+                                noRed = false;
                             }
                             else
                             {
@@ -137,19 +136,18 @@ namespace telleLix.SDK.Core.Data
                     }
                 }
                 bitmap.UnlockBits(data);
-                StringBuilder add = new StringBuilder();
 
                 string bmBlackStr = GetCompress(bmBlack, ref option);
                 // The single bar is a non-short-circuit OR, so both sides are evaluated. The
                 // ESL750RP type always sends both planes, even without red.
-                if ((color == FontColor.Black | hasWhite) && option.type != ESLType.ESL750RP)
+                if ((color == FontColor.Black | noRed) && option.type != ESLType.ESL750RP)
                 {
-                    return $"{GetCMD("02", ref option)}{GetCmdParam(tmpTop, tmpLine, tmpHeight, tmpWidth)}{WriteCompressContent(bmBlackStr, ref option)}";
+                    return $"{GetCMD("02", ref option)}{GetCmdParam(tmpTop, tmpLeft, tmpHeight, tmpWidth)}{WriteCompressContent(bmBlackStr, ref option)}";
                 }
                 else
                 {
                     string bmRedStr = GetCompress(bmRed, ref option);
-                    return $"{GetCMD("02", ref option)}{GetCmdParam(tmpTop, tmpLine, tmpHeight, tmpWidth)}{WriteCompressContent(bmBlackStr, ref option)}{GetCMD("03", ref option)}{GetCmdRedParam(tmpTop, tmpLine, tmpHeight, tmpWidth)}{WriteCompressContent(bmRedStr, ref option)}";
+                    return $"{GetCMD("02", ref option)}{GetCmdParam(tmpTop, tmpLeft, tmpHeight, tmpWidth)}{WriteCompressContent(bmBlackStr, ref option)}{GetCMD("03", ref option)}{GetCmdRedParam(tmpTop, tmpLeft, tmpHeight, tmpWidth)}{WriteCompressContent(bmRedStr, ref option)}";
                 }
             }
             catch (Exception ex)
