@@ -43,42 +43,41 @@ namespace telleLix.SDK.Core.Entity
             get
             {
                 if (_data == null) return null;
-                Bitmap bm = _data;
-                ArgbColor[] argbs = ImageUtilities.GetPixelsFrom32BitArgbImage(bm);
-                Size bmSize = bm.Size;
+                ArgbColor[] argbs = ImageUtilities.GetPixelsFrom32BitArgbImage(_data);
+                Size bmSize = _data.Size;
 
                 // Stays null only when the switch returns early, so the null check inside the loop
                 // never skips a configured type.
-                IErrorDiffusion _errorDiffusion = null;
+                IErrorDiffusion errorDiffusion = null;
 
                 switch (ExImageType)
                 {
                     case ExImageType.AtkinsonDithering:
-                        _errorDiffusion = new AtkinsonDithering();
+                        errorDiffusion = new AtkinsonDithering();
                         break;
                     case ExImageType.BurksDithering:
-                        _errorDiffusion = new BurksDithering();
+                        errorDiffusion = new BurksDithering();
                         break;
                     case ExImageType.FloydSteinbergDithering:
-                        _errorDiffusion = new FloydSteinbergDithering();
+                        errorDiffusion = new FloydSteinbergDithering();
                         break;
                     case ExImageType.JarvisJudiceNinkeDithering:
-                        _errorDiffusion = new JarvisJudiceNinkeDithering();
+                        errorDiffusion = new JarvisJudiceNinkeDithering();
                         break;
                     case ExImageType.RandomDithering:
-                        _errorDiffusion = new RandomDithering();
+                        errorDiffusion = new RandomDithering();
                         break;
                     case ExImageType.Sierra2Dithering:
-                        _errorDiffusion = new Sierra2Dithering();
+                        errorDiffusion = new Sierra2Dithering();
                         break;
                     case ExImageType.Sierra3Dithering:
-                        _errorDiffusion = new Sierra3Dithering();
+                        errorDiffusion = new Sierra3Dithering();
                         break;
                     case ExImageType.SierraLiteDithering:
-                        _errorDiffusion = new SierraLiteDithering();
+                        errorDiffusion = new SierraLiteDithering();
                         break;
                     case ExImageType.StuckiDithering:
-                        _errorDiffusion = new StuckiDithering();
+                        errorDiffusion = new StuckiDithering();
                         break;
                     // Any type without a listed ditherer returns the stored bitmap as is, with no
                     // black/white conversion at all.
@@ -99,11 +98,11 @@ namespace telleLix.SDK.Core.Entity
                         ArgbColor dst = TransformPixel(src);
                         argbs[index] = dst;
 
-                        if (_errorDiffusion != null)
+                        if (errorDiffusion != null)
                         {
                             // The thresholds 200, 70, 70 are the same red-detection limits that
                             // TransformPixel uses.
-                            _errorDiffusion.Diffuse(argbs, src, dst, x, y, bmSize.Width, bmSize.Height, 200, 70, 70, (int)Color);
+                            errorDiffusion.Diffuse(argbs, src, dst, x, y, bmSize.Width, bmSize.Height, 200, 70, 70, (int)Color);
                         }
                     }
                 }

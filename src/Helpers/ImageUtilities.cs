@@ -56,8 +56,7 @@ namespace telleLix.SDK.Core.Helpers
                     for (int x = 0; x < size.Width; x++)
                     {
                         int index = y * size.Width + x;
-                        ArgbColor Color = data[index];
-                        *pixelData = Color;
+                        *pixelData = data[index];
                         pixelData++;
                     }
                 }
