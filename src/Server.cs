@@ -189,8 +189,8 @@ namespace telleLix.SDK.Core
             int last = Convert.ToInt32(tagList[tagList.Count - 1].TagID, 16);
             // The span between the lowest and highest tag ID must fit in 16 bits. For example,
             // 000010 to 010010 gives 65536, which is rejected.
-            int len1 = last - first;
-            if (len1 > 65535) { return Result.InvalidOffset; }
+            int offset = last - first;
+            if (offset > 65535) { return Result.InvalidOffset; }
             // With prepare set, SetPData is skipped, so each tag's data must already have been
             // prepared.
             if (!prepare)
@@ -217,7 +217,7 @@ namespace telleLix.SDK.Core
                     });
                 });
             }
-            string data1 = PB.PD(stationID, 0, tagList[0].TagID, len1, ignoreBind, higherPower, tagList);
+            string data1 = PB.PD(stationID, 0, tagList[0].TagID, offset, ignoreBind, higherPower, tagList);
             // Encoded payloads longer than 300300 characters are refused before anything is sent.
             if (data1.Length > 300300) return Result.OutOfMemory;
             return _server.Send(shopCode, stationID, data1, true);
@@ -254,8 +254,8 @@ namespace telleLix.SDK.Core
             }
             int first = Convert.ToInt32(tagList[0].TagID, 16);
             int last = Convert.ToInt32(tagList[tagList.Count - 1].TagID, 16);
-            int len1 = last - first;
-            if (len1 > 65535) { return (Result.InvalidOffset, ""); }
+            int offset = last - first;
+            if (offset > 65535) { return (Result.InvalidOffset, ""); }
 
             bool isFirst = true;
             tagList.ForEach(x => {
@@ -278,7 +278,7 @@ namespace telleLix.SDK.Core
             });
 
             // Unlike Send, bind is always ignored and high power is always used here.
-            string data1 = PB.PD(stationID, 0, tagList[0].TagID, len1, true, true, tagList);
+            string data1 = PB.PD(stationID, 0, tagList[0].TagID, offset, true, true, tagList);
             if (data1.Length > 300300) return (Result.OutOfMemory, "");
             return (Result.OK, data1);
         }

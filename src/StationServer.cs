@@ -174,7 +174,7 @@ namespace telleLix.SDK.Core
                     char stationType = data[5];
                     string shop = "";
                     string mac = "";
-                    telleLix.SDK.Core.Enum.StationType type = telleLix.SDK.Core.Enum.StationType.Data;
+                    StationType type = StationType.Data;
 
                     // A type 2 registration without a shop field is stored with an empty shop.
                     if (stationType == '2' && data.Length > 10)
@@ -183,7 +183,7 @@ namespace telleLix.SDK.Core
                     }
                     else if (stationType == '4' || stationType == '1')
                     {
-                        type = telleLix.SDK.Core.Enum.StationType.Monitor;
+                        type = StationType.Monitor;
                     }
                     // A type 5 registration without a shop field is stored with an empty shop too. Its
                     // MAC is the 12 characters after the shop field, however long that is.
