@@ -84,14 +84,11 @@ namespace telleLix.SDK.Core.Data
         /// </summary>
         internal static unsafe string BMP24_compression(Bitmap img, Point loc, ESLType type)
         {
-            int height = 1;
-            int width = 1;
             int i = 0;
             int j = 0;
             int len1 = 0;
             string str_tmp = "";
             byte[] image = new byte[img.Width * img.Height];
-            byte[] image_1 = new byte[img.Width * img.Height];
             Rectangle rect = new Rectangle(0, 0, img.Width, img.Height);
             // ReadWrite is needed because the 24bpp path rewrites each pixel to pure black or
             // white, so the caller's bitmap is changed.
@@ -101,8 +98,6 @@ namespace telleLix.SDK.Core.Data
             /*           *
              *  24bpp    *
              *           */
-            height = img_data.Height;
-            width = img_data.Width;
             // Only 24bpp RGB and 1bpp indexed are read. Any other format leaves len1 at 0 and
             // yields a header with empty data.
             if (PixelFormat.Format24bppRgb == img.PixelFormat)

@@ -14,11 +14,11 @@ namespace telleLix.SDK.Core.Data
         /// </summary>
         public static unsafe string Binarize(Bitmap curBitmap)
         {
-            int a = 0;
+            int threshold = 0;
             string s = string.Empty;
             if (curBitmap is object)
             {
-                a = OtsuThreshold(curBitmap);
+                threshold = OtsuThreshold(curBitmap);
             }
             uint nCount = 0;
             if (curBitmap == null)
@@ -42,7 +42,7 @@ namespace telleLix.SDK.Core.Data
                 {
                     // Standard luma weights over BGR byte order, so p[2] is red and p[0] is blue.
                     byte res = (byte)(0.299 * p[2] + 0.587 * p[1] + 0.114 * p[0]);
-                    if (res > a)
+                    if (res > threshold)
                     {
                         array[nCount++] = 0;
                         p[0] = p[1] = p[2] = 255;
