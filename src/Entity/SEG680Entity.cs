@@ -198,39 +198,39 @@ namespace telleLix.SDK.Core.Entity
 
             // Every flag takes an even bit from 0 to 30, so the mask fits in uint and prints as
             // eight hex digits.
-            uint a = 0;
+            uint flags = 0;
             if (D1)
-                a |= 1 << 30;           //bit30  D1 
+                flags |= 1 << 30;       //bit30  D1 
             if (D2)
-                a |= 1 << 28;           //bit28  D2 
+                flags |= 1 << 28;       //bit28  D2 
             if (SN)
-                a |= 1 << 26;           //bit26  SEG序号
+                flags |= 1 << 26;       //bit26  SEG序号
             if (促销)
-                a |= 1 << 24;           //bit24  促销（ZHUANRANG）
+                flags |= 1 << 24;       //bit24  促销（ZHUANRANG）
             if (三角)
-                a |= 1 << 22;           //bit22  TRIANGLE
+                flags |= 1 << 22;       //bit22  TRIANGLE
             if (原价)
-                a |= 1 << 20;           //bit20  原价(YUAN)
+                flags |= 1 << 20;       //bit20  原价(YUAN)
             if (RMB)
-                a |= 1 << 18;           //bit18  RMB
+                flags |= 1 << 18;       //bit18  RMB
             if (Slash)
-                a |= 1 << 16;           //bit16  slash(XIEXIAN)
+                flags |= 1 << 16;       //bit16  slash(XIEXIAN)
             if (Kg_盒)
-                a |= 1 << 14;           //bit14  Kg盒
+                flags |= 1 << 14;       //bit14  Kg盒
             if (个)
-                a |= 1 << 12;           //bit12  个
+                flags |= 1 << 12;       //bit12  个
             if (袋)
-                a |= 1 << 10;           //bit10  袋
+                flags |= 1 << 10;       //bit10  袋
             if (箱)
-                a |= 1 << 8;            //bit 8  箱
+                flags |= 1 << 8;        //bit 8  箱
             if (包)
-                a |= 1 << 6;            //bit 6  包
+                flags |= 1 << 6;        //bit 6  包
             if (g500)
-                a |= 1 << 4;            //bit 4  500g
+                flags |= 1 << 4;        //bit 4  500g
             if (扎)
-                a |= 1 << 2;            //bit 2  扎
+                flags |= 1 << 2;        //bit 2  扎
             if (片_捆)
-                a |= 1 << 0;            //bit 0  双片装/捆
+                flags |= 1 << 0;        //bit 0  双片装/捆
 
 
             // SEG680 and SEG773 use the 0A/F005 control block with an extra D0 byte (40 or 00).
@@ -238,11 +238,11 @@ namespace telleLix.SDK.Core.Entity
             if (type == ESLType.SEG680 || type == ESLType.SEG773)
             {
                 string dk = D0 ? "40" : "00";
-                PData = bigNum + smallNum + unitNumStr + "0A040004F005" + a.ToString("X8") + dk;
+                PData = bigNum + smallNum + unitNumStr + "0A040004F005" + flags.ToString("X8") + dk;
             }
             else//控制指令，位于指令的结尾（由于D2没有区域位置，所以需要单独处理）SEG680老标签自动大号属性为否
             {
-                PData = bigNum + smallNum + unitNumStr + "09040004F004" + a.ToString("X8");
+                PData = bigNum + smallNum + unitNumStr + "09040004F004" + flags.ToString("X8");
             }
         }
 
@@ -304,7 +304,6 @@ namespace telleLix.SDK.Core.Entity
                     data = data.PadLeft(6);
                 }
 
-                data = data.Replace(".", "");
                 return Code.ToUnicode1(data.Replace(".", ""));
             
         }

@@ -1,5 +1,6 @@
 using System;
 using telleLix.SDK.Core.Data;
+using telleLix.SDK.Core.Enum;
 
 namespace telleLix.SDK.Core.Entity
 {
@@ -83,7 +84,7 @@ namespace telleLix.SDK.Core.Entity
         /// <summary>
         /// 标签类型
         /// </summary>
-        internal override telleLix.SDK.Core.Enum.FieldType Field => telleLix.SDK.Core.Enum.FieldType.TFT;
+        internal override FieldType Field => FieldType.TFT;
 
         /// <summary>
         /// 是文本格式?
@@ -95,14 +96,14 @@ namespace telleLix.SDK.Core.Entity
         /// </summary>
         /// <param name="type"></param>
         /// <param name="pattern"></param>
-        internal override void SetPData(telleLix.SDK.Core.Enum.ESLType type, telleLix.SDK.Core.Enum.Pattern pattern)
+        internal override void SetPData(ESLType type, Pattern pattern)
         {
             // The records are sent in the fixed order E001 SSID, E002 password, E003 confirm URL,
             // E004 video URL. Each length byte is (hex length + 10) / 2 and must fit in two hex
             // digits, so a record holds at most 125 characters with its name and ';'.
             foreach (string record in new[] { WiFi_ID, WiFi_Key, Confirm_Url, Video_Url })
             {
-                if ((record.Length + 10) / 2 > 0xFF) throw new SDKException(telleLix.SDK.Core.Enum.Result.InvalidLength, "INVALID_LENGTH: A TFT record must be at most 125 characters");
+                if ((record.Length + 10) / 2 > 0xFF) throw new SDKException(Result.InvalidLength, "INVALID_LENGTH: A TFT record must be at most 125 characters");
             }
             PData = string.Format("{0:X2}000000E001{1}", (WiFi_ID.Length + 10) / 2, WiFi_ID) +
                    string.Format("{0:X2}000000E002{1}", (WiFi_Key.Length + 10) / 2, WiFi_Key) +
