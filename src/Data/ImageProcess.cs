@@ -96,8 +96,8 @@ namespace telleLix.SDK.Core.Data
                 byte[] bmBlack = new byte[tmpHeight * tmpWidth];
                 byte* p = (byte*)data.Scan0;
 
-                byte W = 1;
-                byte B = 0;
+                byte dot = 1;
+                byte blank = 0;
                 if (color == FontColor.Red)
                 {
 
@@ -109,14 +109,14 @@ namespace telleLix.SDK.Core.Data
                             {
                                 // A strongly red pixel sets only the red plane, so it never also
                                 // shows as black.
-                                bmRed[h * tmpWidth + w] = W;
-                                bmBlack[h * tmpWidth + w] = B;
+                                bmRed[h * tmpWidth + w] = dot;
+                                bmBlack[h * tmpWidth + w] = blank;
                                 noRed = false;
                             }
                             else
                             {
-                                bmBlack[h * tmpWidth + w] = !isLightPoint(p) ? W : B;
-                                bmRed[h * tmpWidth + w] = B;
+                                bmBlack[h * tmpWidth + w] = !isLightPoint(p) ? dot : blank;
+                                bmRed[h * tmpWidth + w] = blank;
                             }
                             p += 3;
                         }
@@ -129,7 +129,7 @@ namespace telleLix.SDK.Core.Data
                     {
                         for (var w = 0; w < tmpWidth; ++w)
                         {
-                            bmBlack[h * tmpWidth + w] = !isLightPoint(p) ? W : B;
+                            bmBlack[h * tmpWidth + w] = !isLightPoint(p) ? dot : blank;
                             p += 3;
                         }
                         p += offset;
@@ -279,8 +279,8 @@ namespace telleLix.SDK.Core.Data
         /// FE, and ESL1250R gets FD. All other frames use the given code, 02 for black or 03 for
         /// red.
         /// </summary>
-        private static string GetCMD(string d, ref ImageOption a)
-            => a.isCompress ? a.type == ESLType.ESL1250R ? "FB" : "FC" : a.isFirst ? a.type == ESLType.ESL1250R ? "FD" : "FE" : d;
+        private static string GetCMD(string code, ref ImageOption option)
+            => option.isCompress ? option.type == ESLType.ESL1250R ? "FB" : "FC" : option.isFirst ? option.type == ESLType.ESL1250R ? "FD" : "FE" : code;
 
         /// <summary>
         /// Region as four 4-digit hex values: top, left, bottom and right, inclusive; for example
@@ -295,22 +295,22 @@ namespace telleLix.SDK.Core.Data
         internal static string GetCmdRedParam(int hMin, int wMin, int H, int W)
               => $"8{hMin:X3}{wMin:X4}8{(hMin + H - 1):X3}{(wMin + W - 1):X4}";
 
-        private static string WriteCompressContent(string d, ref ImageOption a)
+        private static string WriteCompressContent(string content, ref ImageOption option)
         {
             // Compressed payloads are prefixed with their byte count as 8 hex digits, that is the
             // hex length divided by 2.
-            return (a.isCompress ? (d.Length / 2).ToString("X8") : "") + d;
+            return (option.isCompress ? (content.Length / 2).ToString("X8") : "") + content;
         }
 
-        private static string GetCompress(byte[] d, ref ImageOption a)
+        private static string GetCompress(byte[] plane, ref ImageOption option)
         {
             StringBuilder compress = new StringBuilder();
-            if (a.isCompress)
+            if (option.isCompress)
             {
                 // The output buffer is the size of the input; this assumes the compressor never
                 // returns more bytes than it was given.
-                byte[] buffer = new byte[d.Length];
-                uint count = Compression.Compression_data(d, buffer, (uint)d.Length);
+                byte[] buffer = new byte[plane.Length];
+                uint count = Compression.Compression_data(plane, buffer, (uint)plane.Length);
                 for (int k = 0; k < count; k++)
                 {
                     compress.AppendFormat("{0:X2}", buffer[k]);
@@ -320,7 +320,7 @@ namespace telleLix.SDK.Core.Data
             {
                 byte t = 0;
                 int c = 0;
-                foreach (var item in d)
+                foreach (var item in plane)
                 {
                     if (c == 8)
                     {
